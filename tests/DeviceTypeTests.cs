@@ -2,7 +2,9 @@
  * Jobs 1 to 3: each device type's descriptor and a new instance from its factory, as SimHub
  * creates it.
  */
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using SimHub.Plugins.Devices;
@@ -17,6 +19,16 @@ namespace Tests
 {
     public class DeviceTypeTests
     {
+        public DeviceTypeTests()
+        {
+            Environment.CurrentDirectory = WorkingFolder.Root;
+        }
+
+        private static void AssertLogoWritten(string deviceId)
+        {
+            Assert.True(File.Exists(Path.Combine(WorkingFolder.Root, "DevicesLogos", deviceId + ".png")));
+        }
+
         [Fact]
         public void DDU7MomentumIsATouchDisplayWithLedsDrivenByThatDisplay()
         {
@@ -40,6 +52,7 @@ namespace Tests
             Assert.Equal(18, ledSettings.Options.LedCount);
             Assert.Same(display, ledSettings.LedDriver.Display);
             Assert.False(leds.IsPrimary);
+            AssertLogoWritten(DDU7MomentumDeviceRegistry.DeviceId);
         }
 
         [Fact]
@@ -56,6 +69,18 @@ namespace Tests
             Assert.IsType<StandardProtocolManager>(settings.LedDriver);
             Assert.Equal(0x4488, settings.Options.VID);
             Assert.Equal(0x4477, settings.Options.PID);
+            AssertLogoWritten(LEDSimflagDeviceRegistry.DeviceId);
+            Assert.True(File.Exists(Path.Combine(WorkingFolder.Root, "DevicesBuiltInProfiles",
+                LEDSimflagDeviceRegistry.DeviceId, "Matrix", "default.ledsprofile")));
+            Assert.True(settings.MatrixDriver.Settings.UseBuiltInProfilesEx);
+        }
+
+        [Fact]
+        public void LEDSimflagLeavesBuiltInProfilesOffWhenItsFolderListsNone()
+        {
+            WorkingFolder.Enter(Path.Combine(WorkingFolder.Root, "empty"));
+            var device = new LedModuleDevice(new LEDSimflagSettings());
+            Assert.False(device.Settings.MatrixDriver.Settings.UseBuiltInProfilesEx);
         }
 
         [Fact]
@@ -79,6 +104,7 @@ namespace Tests
             }, false);
             Assert.False(settings.Portrait);
             Assert.Equal("Other", settings.CurrentDashboard.Dashboard);
+            AssertLogoWritten(TFTSimflagDeviceRegistry.DeviceId);
         }
     }
 }
