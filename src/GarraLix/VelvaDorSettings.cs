@@ -149,6 +149,7 @@ namespace GarraLix
             _pluginManager.DetachDelegate("DigiFlag.Screen7Active", _pluginType);
             _pluginManager.DetachDelegate("DigiFlag.Screen8Active", _pluginType);
             _pluginManager.DetachDelegate("DigiFlag.LMUSuppressYellowFlag", _pluginType);
+            _pluginManager.DetachDelegate("DigiFlag.DevicePosition", _pluginType);
         }
 
         public void Cleanup()
