@@ -36,8 +36,19 @@ namespace Tests
         [Fact]
         public void FilterAttachesTheExtensionToTFTSimflagOnly()
         {
-            Assert.Equal("GarraLix.VelvaDor", ExtensionsFor(new TFTSimflagDeviceRegistry()).Single().FullName);
-            Assert.Empty(ExtensionsFor(new LEDSimflagDeviceRegistry()));
+            var console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                Assert.Equal("GarraLix.VelvaDor", ExtensionsFor(new TFTSimflagDeviceRegistry()).Single().FullName);
+                Assert.Empty(ExtensionsFor(new LEDSimflagDeviceRegistry()));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("Checking device " + LEDSimflagDeviceRegistry.DeviceId, log.ToString());
         }
 
         [Fact]
