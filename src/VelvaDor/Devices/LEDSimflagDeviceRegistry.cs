@@ -78,7 +78,7 @@ namespace VelvaDor.Devices
                 var asm = Assembly.GetExecutingAssembly();
                 string resourceName = asm.GetManifestResourceNames()
                     .FirstOrDefault(n => n.EndsWith("GarraLix_LED_Simflag.png") ||
-                                         n.EndsWith("E4A93A41-750D-45E2-A1D5-4637FBB1EF63.png"));
+                                         n.EndsWith($"{DeviceId}.png"));
                 if (resourceName == null) return;
                 using (Stream stream = asm.GetManifestResourceStream(resourceName))
                 using (FileStream file = File.Create(outputPath))
@@ -111,12 +111,12 @@ namespace VelvaDor.Devices
         public LEDSimflagSettings()
             : base(new LedModuleOptions
             {
-                DeviceName = "GarraLix LED-Simflag",
+                DeviceName = LEDSimflagDeviceRegistry.DeviceName,
                 RGBMatrix = true,
                 EnableSerialNumbers = true,
                 LedDriver = new StandardProtocolManager(),
-                VID = 0x4488,
-                PID = 0x4477
+                VID = LEDSimflagDeviceRegistry.VendorId,
+                PID = LEDSimflagDeviceRegistry.ProductId
             })
         {
         }

@@ -56,7 +56,7 @@ namespace VelvaDor.Devices
                 var asm = Assembly.GetExecutingAssembly();
                 string resourceName = asm.GetManifestResourceNames()
                     .FirstOrDefault(n => n.EndsWith("GarraLix_TFT_Simflag.png") ||
-                                         n.EndsWith("6932755C-C525-4B07-9665-3F7DC0143797.png"));
+                                         n.EndsWith($"{DeviceId}.png"));
                 if (resourceName == null) return;
                 using (Stream stream = asm.GetManifestResourceStream(resourceName))
                 using (FileStream file = File.Create(outputPath))
