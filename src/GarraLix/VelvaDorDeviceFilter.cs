@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using SimHub.Logging;
 using SimHub.Plugins.Devices;
 using SimHub.Plugins.Devices.DeviceExtensions;
+using VelvaDor.Devices;
 
 namespace GarraLix
 {
@@ -17,7 +18,7 @@ namespace GarraLix
         {
             Current.Info("VelvaDor: Checking device " + device.DeviceDescriptor.DeviceTypeID);
             if (device.DeviceDescriptor.Name == "GarraLix Garralix Digi-Simflag" ||
-                device.DeviceDescriptor.Name == "GarraLix TFT-Simflag")
+                device.DeviceDescriptor.Name == TFTSimflagDeviceRegistry.DeviceName)
             {
                 yield return typeof(VelvaDor);
             }
