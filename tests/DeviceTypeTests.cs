@@ -1,6 +1,5 @@
 /*
- * Jobs 1 to 3: each device type's descriptor and a new instance from its factory, as SimHub
- * creates it.
+ * Each device type's descriptor and a new instance from its factory, as SimHub creates it.
  */
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 /*
- * Jobs 4 to 8: the device filter, and the screen settings as the VelvaDor extension saves,
- * restores and publishes them. A VelvaDor instance needs WPF, which Mono lacks, so these go
+ * The device filter, and the screen settings as the VelvaDor extension saves, restores and
+ * publishes them. A VelvaDor instance needs WPF, which Mono lacks, so these go
  * through the settings object that it hands each call on to.
  */
 using System;
